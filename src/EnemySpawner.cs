@@ -48,6 +48,8 @@ public class EnemySpawner : MonoBehaviour
     void Update()
     {
         AdjustSpawnRate();
+        if (Input.GetKeyDown(KeyCode.Q))
+            SpawnEnemy(TargetButtonType, false, Vector2.zero);
         timerTillSpawnNextOne -= Time.deltaTime;
         // If no healthy button of this type exists, the timer is not reset and the spawn is
         // retried every frame until one becomes available.

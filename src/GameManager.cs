@@ -151,7 +151,7 @@ public class GameManager : MonoBehaviour
         // 100 works as "none found". The check at 435 relies on it being larger than any distance
         // accepted.
         float closest_dist = 100;
-        UI_Button closest_UI = B[0];
+        UI_Button closest_UI = null;
 
         foreach (var t in B)
         {

@@ -30,7 +30,7 @@ public class PlayerController : MonoBehaviour
     public event System.Action<Vector2> PlayerInteract;
     public bool Controllable = true;
     public float speed = 20f;
-    public float jumpForce = 6f;
+    public float jumpForce = 300f;
     public float m_MovementSmoothing = .05f;
 
     private Rigidbody2D m_Rigidbody2D;
@@ -119,10 +119,10 @@ public class PlayerController : MonoBehaviour
         // frame rate. With speed 20 and a 0.02 fixed step this gives 0.4 × 10 = 4 units/s.
         float deltaX = Input.GetAxisRaw("Horizontal") * Time.fixedDeltaTime * speed;
         m_Rigidbody2D.velocity = isReversed ? new Vector2(deltaX * -1 * 10f, m_Rigidbody2D.velocity.y) : new Vector2(deltaX * 10f, m_Rigidbody2D.velocity.y);
-        // This facing check assumes the sprite's default art faces left.
-        if (deltaX < 0 && !m_FacingRight)
+        // The sprite's default art faces left, so the player turns to face the way it walks.
+        if (deltaX > 0 && !m_FacingRight)
             Flip();
-        else if (deltaX > 0 && m_FacingRight)
+        else if (deltaX < 0 && m_FacingRight)
             Flip();
 
 
@@ -133,8 +133,8 @@ public class PlayerController : MonoBehaviour
         // The near-zero vertical speed check stops a second jump while touching ground mid-arc.
         if (Input.GetKeyDown(KeyCode.UpArrow) && isGrounded == true && Mathf.Abs(this.gameObject.GetComponent<Rigidbody2D>().velocity.y) < 0.015f)
         {
-            // Uses ForceMode2D.Force for a single frame, so the jump needs a large jumpForce (250
-            // or 300 once the debuff setters have run).
+            // Uses ForceMode2D.Force for a single frame, so the jump needs a large jumpForce (300,
+            // or 250 while the jump debuff is on).
             this.gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(0, jumpForce), ForceMode2D.Force);
             GetComponent<AudioSource>().PlayOneShot(Jump);
         }
