@@ -66,8 +66,9 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            bool turnedOn = value && !activeSelf;
             activeSelf = value;
-            if (value) PlayerLoop.Wake();
+            if (turnedOn) PlayerLoop.Wake();
         }
 
         public T AddComponent<T>() where T : Component, new()
