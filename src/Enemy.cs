@@ -162,18 +162,20 @@ public class Enemy : MonoBehaviour
     //dissappear play dissappear anim
     public void OnCleansed()
     {
+        // Stops the attack timer, so the repaired button is not set to Dead while the enemy fades.
+        attack_timer = 0;
         StartCoroutine(Dying());
     }
     /// <summary>
-    /// Waits for the length of the cleanse animation plus its normalized time, then destroys the
-    /// enemy.
+    /// Waits for the length of the cleanse animation, then destroys the enemy.
     /// </summary>
     IEnumerator Dying()
     {
         GetComponent<Animator>().SetTrigger("Cleansed");
-        // The state info is read in the same frame the trigger is set, so it may still describe
-        // the state before the transition.
-        yield return new WaitForSeconds(GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).length + GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime);
+        // The state info is read a frame after the trigger is set, once the animator has taken the
+        // transition to the cleanse animation.
+        yield return null;
+        yield return new WaitForSeconds(GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).length);
 
         Destroy(gameObject);
     }

@@ -53,6 +53,7 @@ public class GameManager : MonoBehaviour
     [SerializeField]
     public LightningBoltScript Bolt;
     private float PauseTimerCountDown;
+    private bool EndSequenceStarted;
 
     [SerializeField]
     public GameObject Level;
@@ -261,6 +262,9 @@ public class GameManager : MonoBehaviour
                         interactable.FillButton(IsPlayerControlReversed);
                         break;
                     case UI_Button.UIButtonType.END:
+                        // The end sequence starts once; using END again while it runs does nothing.
+                        if (EndSequenceStarted) break;
+                        EndSequenceStarted = true;
                         interactable.FillButton(true);
                         StartCoroutine(EndSequence());
                         break;
@@ -357,8 +361,8 @@ public class GameManager : MonoBehaviour
                         {
                             IsPlayerJumpDecreased = !IsPlayerJumpDecreased;
                             Player_Controller.DecreaseJump(IsPlayerJumpDecreased);
-                            button.CleanseButton();
                         }
+                        button.CleanseButton();
 
                         button.FillButton(IsPlayerJumpDecreased);
                     }
@@ -381,8 +385,8 @@ public class GameManager : MonoBehaviour
                         {
                             IsPlayerControlReversed = !IsPlayerControlReversed;
                             Player_Controller.ReverseControl(IsPlayerControlReversed);
-                            button.CleanseButton();
                         }
+                        button.CleanseButton();
 
                         button.FillButton(IsPlayerControlReversed);
                     }
@@ -405,8 +409,8 @@ public class GameManager : MonoBehaviour
                         {
                             IsPlayerSpeedDecreased = !IsPlayerSpeedDecreased;
                             Player_Controller.SlowSpeed(IsPlayerSpeedDecreased);
-                            button.CleanseButton();
                         }
+                        button.CleanseButton();
                         button.FillButton(IsPlayerSpeedDecreased);
                     }
                     break;

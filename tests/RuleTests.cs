@@ -68,6 +68,21 @@ public class RuleTests : Play
     }
 
     [Fact]
+    public void AttackedDebuffButton_RepairedInTheBugsLastMoments_StaysHealthy_AndTheBugGoes()
+    {
+        var jump = Button(Type.Jump);
+        Manager.PlayerMenuIsOn = true;
+        WalkTo(12);
+        while (jump.ButtonState != State.Attacked) Run("1");
+        WalkTo(6);
+        Use();
+        Run("100");
+        Assert.Equal(State.Healthy, jump.ButtonState);
+        Assert.Equal(300, Player.jumpForce);
+        Assert.Empty(Enemies);
+    }
+
+    [Fact]
     public void PausingWhilePaused_RestartsTheCountdown()
     {
         WalkTo(2);
