@@ -86,19 +86,19 @@ public class GameManager : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Return))
         {
-            // Reloads scene 0 on Enter, only once the player is dead.
+            // Reloads the start scene on Enter, only once the player is dead.
             if (!Check_PlayerAlive())
-                SceneManager.LoadScene(0);
+                SceneManager.LoadScene((int)SceneDirector.SceneIndex.start);
         }
 
         // The lightning bolt links the antenna to the nearest button within reach, as a hint for
         // interaction.
-        UI_Button closest_ = Get_ClosestUI(Antennna.transform.position);
-        if (closest_ != null)
+        UI_Button closest = Get_ClosestUI(Antennna.transform.position);
+        if (closest != null)
         {
             Bolt.gameObject.SetActive(true);
             Bolt.StartPosition = Antennna.transform.position;
-            Bolt.EndPosition = closest_.GetButtonPosition();
+            Bolt.EndPosition = closest.GetButtonPosition();
 
         }
         else
@@ -110,7 +110,7 @@ public class GameManager : MonoBehaviour
 
     public UI_Button Get_AvailableUI(UI_Button.UIButtonType _type = UI_Button.UIButtonType.All, UI_Button.UIButtonState _state = UI_Button.UIButtonState.Healthy, bool randomized = false, bool playermenu_only = false)
     {
-        List<UI_Button> T = new List<UI_Button>();
+        List<UI_Button> candidates = new List<UI_Button>();
 
         var UI_array = playermenu_only ? PlayerMenu_Buttons : All_Buttons;
 
@@ -124,18 +124,18 @@ public class GameManager : MonoBehaviour
                     if (_type == UI_Button.UIButtonType.All ||_type == t.ButtonType)
                     {
 
-                        T.Add(t);
+                        candidates.Add(t);
                     }
             }
         }
-        if (T.Count > 0)
+        if (candidates.Count > 0)
         {
             
             // Returns null when nothing matches. Callers must handle that.
             if (randomized)
-                return T[Random.Range(0, T.Count)];
+                return candidates[Random.Range(0, candidates.Count)];
             else
-                return T[0];
+                return candidates[0];
         }
         else return null;
     }
@@ -148,13 +148,13 @@ public class GameManager : MonoBehaviour
     {
         // Unlike All_Buttons, this list has only the active children, so buttons in the closed
         // menu are skipped.
-        UI_Button[] B = this.UI_Parent.GetComponentsInChildren<UI_Button>();
-        // 100 works as "none found". The check at 435 relies on it being larger than any distance
+        UI_Button[] active_buttons = this.UI_Parent.GetComponentsInChildren<UI_Button>();
+        // 100 works as "none found". The check below relies on it being larger than any distance
         // accepted.
         float closest_dist = 100;
         UI_Button closest_UI = null;
 
-        foreach (var t in B)
+        foreach (var t in active_buttons)
         {
             float current_dist = Vector2.Distance(_position, t.GetButtonPosition());
             if (t.gameObject.activeSelf && current_dist < closest_dist && current_dist < Min_Interaction_Distance)
@@ -185,15 +185,15 @@ public class GameManager : MonoBehaviour
 
     public bool Check_PlayerAlive()
     {
-        int dead_heart = PlayerMaxHealth;
+        int health = PlayerMaxHealth;
         foreach (var t in All_Buttons)
         {
             // Five hearts with two Dead gives 3, which is alive. Reaching 0 means dead.
             if (t.ButtonType == UI_Button.UIButtonType.Heart && t.GetButtonState() == UI_Button.UIButtonState.Dead)
-                dead_heart -= 1;
+                health -= 1;
         }
 
-        return dead_heart > 0;
+        return health > 0;
     }
 
     public void Handle_PlayerWantstoInteract(Vector2 _position)
@@ -319,7 +319,7 @@ public class GameManager : MonoBehaviour
                         else
                         {
                             Player_Controller.Controllable = false;
-                            ResetSign.gameObject.SetActive(true);
+                            ResetSign.SetActive(true);
                             Player_Controller.PlayerOnDead();
 
                         }
