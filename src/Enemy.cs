@@ -12,7 +12,7 @@ public class Enemy : MonoBehaviour
     float attack_timer = 2.8f;
     UI_Button target;
     UI_Button transform_delegate;
-    float min_interact_disntace;
+    float min_interact_distance;
 
     bool isAttached;
 
@@ -23,7 +23,7 @@ public class Enemy : MonoBehaviour
     public void Set_ChaseTarget(UI_Button ui, float min_interact_distance = 0.2f,UI_Button transform_delegate = null)
     {
         target = ui;
-        min_interact_disntace = min_interact_distance;
+        this.min_interact_distance = min_interact_distance;
         ui.SetButtonState(UI_Button.UIButtonState.Chased);
         ui._enemy = this;
         this.transform_delegate = transform_delegate;
@@ -52,7 +52,7 @@ public class Enemy : MonoBehaviour
                     // Moves at 1 world unit per second, and only while the game is not paused.
                     transform.position = Vector3.MoveTowards(transform.position, target_pos, Time.deltaTime * 1);
 
-                    if (Vector2.Distance(transform.position, target_pos) < min_interact_disntace)
+                    if (Vector2.Distance(transform.position, target_pos) < min_interact_distance)
                     {
                         isAttached = true;
                         // Snaps onto the button so the attack animation lines up with it.
@@ -76,14 +76,14 @@ public class Enemy : MonoBehaviour
             else
             {
 
-                Vector3 P;
+                Vector3 attached_pos;
                 // Once the attack animation has finished, the enemy stays on the real target and
                 // is shown only when that target is visible.
                 if (GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Finished") || GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Finished1"))
                 {
 
 
-                    P = target.GetButtonPosition();
+                    attached_pos = target.GetButtonPosition();
                     GetComponent<SpriteRenderer>().enabled = target.ActiveInScene();
 
                 }
@@ -91,13 +91,13 @@ public class Enemy : MonoBehaviour
                 {
                     // While attacking a button in a closed menu, the enemy sits on the menu button
                     // and takes its visibility from it.
-                    if (transform_delegate!= null && Vector2.Distance(transform.position, transform_delegate.GetButtonPosition()) < min_interact_disntace)
+                    if (transform_delegate!= null && Vector2.Distance(transform.position, transform_delegate.GetButtonPosition()) < min_interact_distance)
                     {
-                        P = transform_delegate.GetButtonPosition();
+                        attached_pos = transform_delegate.GetButtonPosition();
                         GetComponent<SpriteRenderer>().enabled = transform_delegate.ActiveInScene();
                     }
                     else {
-                        P = target.GetButtonPosition();
+                        attached_pos = target.GetButtonPosition();
                         GetComponent<SpriteRenderer>().enabled = target.ActiveInScene(); 
                     }
 
@@ -105,7 +105,7 @@ public class Enemy : MonoBehaviour
                 }
 
                    
-                transform.position = P;
+                transform.position = attached_pos;
             }
         }
         else
