@@ -60,14 +60,14 @@ public class EnemySpawner : MonoBehaviour
             if (t != null)
             {
                 // Spawns at an x offset in [-2, 6) from the spawner, at the spawner's height.
-                float P_ = UnityEngine.Random.Range(-2.0f, 6.0f);
-                GameObject clone_ = Instantiate(EnemyPrefab, new Vector3(transform.position.x + P_, transform.position.y,0), Quaternion.identity);
+                float offset_x = UnityEngine.Random.Range(-2.0f, 6.0f);
+                GameObject clone = Instantiate(EnemyPrefab, new Vector3(transform.position.x + offset_x, transform.position.y,0), Quaternion.identity);
                 // These button types live in the player menu, so the menu button is passed as the
                 // fallback target.
                 if (t.ButtonType == UI_Button.UIButtonType.Jump || t.ButtonType == UI_Button.UIButtonType.ReverseControl || t.ButtonType == UI_Button.UIButtonType.Speed)
-                    clone_.GetComponent<Enemy>().Set_ChaseTarget(t, 0.2f, GameManager.Instance.Player_Menu_Button);
+                    clone.GetComponent<Enemy>().Set_ChaseTarget(t, 0.2f, GameManager.Instance.Player_Menu_Button);
                 else
-                    clone_.GetComponent<Enemy>().Set_ChaseTarget(t, 0.2f);
+                    clone.GetComponent<Enemy>().Set_ChaseTarget(t, 0.2f);
 
                 timerTillSpawnNextOne = SpawnInterval;
             }
@@ -87,22 +87,21 @@ public class EnemySpawner : MonoBehaviour
 
         if (t != null)
         {
-            Vector2 P = Vector2.zero;
-            GameObject clone_;
-            if (_customized_pos) P = _pos;
+            Vector2 spawn_pos = Vector2.zero;
+            if (_customized_pos) spawn_pos = _pos;
             else
             {
-                float P_ = UnityEngine.Random.Range(-2.0f, 6.0f);
+                float offset_x = UnityEngine.Random.Range(-2.0f, 6.0f);
 
-                P = new Vector2(P_ + transform.position.x, transform.position.y);
+                spawn_pos = new Vector2(offset_x + transform.position.x, transform.position.y);
             }
 
-            clone_ = Instantiate(EnemyPrefab, new Vector3(P.x, P.y,0), Quaternion.identity);
+            GameObject clone = Instantiate(EnemyPrefab, new Vector3(spawn_pos.x, spawn_pos.y,0), Quaternion.identity);
 
             if (t.ButtonType == UI_Button.UIButtonType.Jump || t.ButtonType == UI_Button.UIButtonType.ReverseControl || t.ButtonType == UI_Button.UIButtonType.Speed)
-                clone_.GetComponent<Enemy>().Set_ChaseTarget(t, 0.2f, GameManager.Instance.Player_Menu_Button);
+                clone.GetComponent<Enemy>().Set_ChaseTarget(t, 0.2f, GameManager.Instance.Player_Menu_Button);
             else
-                clone_.GetComponent<Enemy>().Set_ChaseTarget(t, 0.2f);
+                clone.GetComponent<Enemy>().Set_ChaseTarget(t, 0.2f);
 
 
 
@@ -117,10 +116,10 @@ public class EnemySpawner : MonoBehaviour
     {
         switch (SpawnerDifficulty)
         {
-            case (Difficulty.Normal):
+            case Difficulty.Normal:
                 SpawnInterval = 30f;
                 break;
-            case (Difficulty.Hard):
+            case Difficulty.Hard:
                 SpawnInterval = 25f;
                 break;
             default:
